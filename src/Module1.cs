@@ -28,10 +28,11 @@ internal unsafe partial class Module1
     internal static b.Progress.State ThreadProgress;
     [FixedAddressValueType]
     internal static uint __exit_list_size_app_domain;
+    // The exit tables are held as void*: Mono 6.8 aborts on a pointer to a function pointer type.
     [FixedAddressValueType]
-    internal static delegate*<void>* __onexitbegin_app_domain;
+    internal static void* __onexitbegin_app_domain;
     [FixedAddressValueType]
-    internal static delegate*<void>* __onexitend_app_domain;
+    internal static void* __onexitend_app_domain;
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
@@ -400,22 +401,27 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     public static extern int memmove_s(void* _Dst, uint _DstSize, void* _Src, uint _MaxCount);
 
+    [DllImport("libvorbisfile.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public static extern int ov_clear(OggVorbis_File* file);
 
+    [DllImport("libvorbisfile.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public static extern vorbis_info* ov_info(OggVorbis_File* file, int _DesiredBitstream);
 
+    [DllImport("libvorbisfile.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public static extern int ov_fopen(sbyte* _Filename, OggVorbis_File* file);
 
+    [DllImport("libvorbisfile.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public static extern int ov_time_seek(OggVorbis_File* file, double _TimeStamp);
 
+    [DllImport("libvorbisfile.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public static extern int ov_read(OggVorbis_File* file, sbyte* _Buffer, int _Length, int _BigEndianPacking, int _WordSize, int _Signed, int* _BitStream);
@@ -425,6 +431,7 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     public static extern _iobuf* fopen(sbyte* _FileName, sbyte* _Mode);
 
+    [DllImport("libvorbisfile.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public static extern int ov_open_callbacks(void* _Src, OggVorbis_File* file, sbyte* _Initial, int _Ibytes, ov_callbacks _Callbacks);
@@ -1358,7 +1365,7 @@ internal unsafe partial class Module1
     {
         ((uint*)decoder)[254] = 0u;
         ((uint*)decoder)[255] = 0u;
-        tf((Dix.OggDecoder*)decoder);
+        RewindOggDecoder((Dix.OggDecoder*)decoder);
     }
     /// <summary>
     /// Seek callback over an in-memory buffer: slot 255 holds the read cursor and slot 254 the data
