@@ -32,16 +32,11 @@ static int queue_head, queue_count;
 static unsigned char held[256];
 static int frame;
 
-static unsigned STDCALL milliseconds(void)
+unsigned STDCALL timeGetTime(void)
 {
     struct timespec now;
     clock_gettime(CLOCK_MONOTONIC, &now);
     return (unsigned)(now.tv_sec * 1000u + now.tv_nsec / 1000000);
-}
-
-unsigned STDCALL timeGetTime(void)
-{
-    return milliseconds();
 }
 
 static void post(void *hwnd, unsigned message, unsigned wParam)
@@ -51,7 +46,7 @@ static void post(void *hwnd, unsigned message, unsigned wParam)
     slot->hwnd = hwnd;
     slot->message = message;
     slot->wParam = wParam;
-    slot->time = milliseconds();
+    slot->time = timeGetTime();
 }
 
 /* Holds the keys named in a line, releasing every other; blur and focus queue their message. */

@@ -10,9 +10,14 @@ public unsafe class ModuleTests
         calls.Add("app domain");
     }
 
-    private static void ProcessExit()
+    private static void FirstProcessExit()
     {
-        calls.Add("process");
+        calls.Add("first process");
+    }
+
+    private static void SecondProcessExit()
+    {
+        calls.Add("second process");
     }
 
     // Appends an encoded entry to an exit table, as the CRT's atexit does.
@@ -34,12 +39,13 @@ public unsafe class ModuleTests
         Assert.Equal(__enative_startup_state.__initialized, Module1.__native_startup_state);
         Assert.Equal(1, Module1.cz);
 
-        AddExitEntry(ref Module1.di, &ProcessExit);
+        AddExitEntry(ref Module1.di, &FirstProcessExit);
+        AddExitEntry(ref Module1.di, &SecondProcessExit);
         AddExitEntry(ref Module1.__onexitend_app_domain, &AppDomainExit);
         Module1.OnAppDomainUnload(null, null);
         Module1.OnAppDomainUnload(null, null);
 
-        Assert.Equal(new[] { "app domain", "process" }, calls);
+        Assert.Equal(new[] { "app domain", "second process", "first process" }, calls);
         Assert.Equal(0, Module1.cz);
         Assert.False(Module1.cw || Module1.cy || Module1.dc);
         Assert.Equal(default(__enative_startup_state), Module1.__native_startup_state);
