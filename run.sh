@@ -28,12 +28,12 @@ packages="mono-devel gcc-multilib libc6:i386 zlib1g:i386 libgssapi-krb5-2:i386 l
 export MONO_CONFIG="$HOST32/config" LD_LIBRARY_PATH="$HOST32/usr/lib:$PWD/build"
 case "${1:-test}" in
 test)
-    dotnet build tests/Program.Tests.csproj -c Release -nologo -v q -clp:ErrorsOnly >&2
+    dotnet build tests/Program.Tests.csproj -c Release -nologo -v q >&2
     exec "$HOST32/usr/bin/mono-sgen" "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
         tests/bin/Release/net48/Program.Tests.dll -noshadow
     ;;
 start)
-    dotnet build src/Program.csproj -c Release -nologo -v q -clp:ErrorsOnly >&2
+    dotnet build src/Program.csproj -c Release -nologo -v q >&2
     exec "$HOST32/usr/bin/mono-sgen" src/bin/Release/net48/Program.exe
     ;;
 *)
