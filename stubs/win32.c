@@ -2,7 +2,6 @@
    WINMM). There is one window. Standard input drives it: each line is one frame and names the keys
    held in it (UP, DOWN, Z, X, RETURN, SPACE), or is `blur` / `focus`, which queue WM_KILLFOCUS /
    WM_SETFOCUS. At the end of input the window gets WM_DESTROY. */
-#include <stdint.h>
 #include <stdio.h>
 #include <string.h>
 #include <time.h>

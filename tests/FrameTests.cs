@@ -24,16 +24,18 @@ public unsafe class FrameTests
         return frame;
     }
 
-    // A mesh container as the code reads it: mesh at byte 8, materials at 12, their count at 20.
-    private static byte* Container(_D3DXFRAME* frame, ID3DXMesh* mesh, uint materials)
+    // Gives the frame a mesh container as the code reads it: mesh at byte 8, materials at 12,
+    // their count at 20; returns the materials.
+    private static byte* Container(_D3DXFRAME* frame, ID3DXMesh* mesh, uint count)
     {
         var container = (byte*)Marshal.AllocHGlobal(36);
+        var materials = (byte*)Marshal.AllocHGlobal((int)(72 * count));
         *(ID3DXMesh**)(container + 8) = mesh;
-        *(void**)(container + 12) = Marshal.AllocHGlobal((int)(72 * materials)).ToPointer();
-        *(uint*)(container + 20) = materials;
+        *(byte**)(container + 12) = materials;
+        *(uint*)(container + 20) = count;
         *(void**)(container + 32) = null;
         *(byte**)((byte*)frame + 68) = container;
-        return container;
+        return materials;
     }
 
     [Fact]
@@ -60,9 +62,9 @@ public unsafe class FrameTests
         var sibling = Frame("sibling");
         *(_D3DXFRAME**)((byte*)root + 72) = child;
         *(_D3DXFRAME**)((byte*)root + 76) = sibling;
-        var rootMaterials = *(byte**)(Container(root, mesh, 2) + 12);
-        var childMaterials = *(byte**)(Container(child, mesh, 1) + 12);
-        var siblingMaterials = *(byte**)(Container(sibling, mesh, 1) + 12);
+        var rootMaterials = Container(root, mesh, 2);
+        var childMaterials = Container(child, mesh, 1);
+        var siblingMaterials = Container(sibling, mesh, 1);
         Stubs.Direct3DRecord();
 
         Module1.RenderFrameHierarchy(null, device, root);
