@@ -958,27 +958,32 @@ internal unsafe partial class Module1
         {
             return -2147024882;
         }
-        // The name is copied with room for its terminator. If this allocation fails, *newFrame is
-        // still null, but the frame block already allocated is never freed.
-        var nameCopy = @new((uint)(lstrlenA(name) + 1));
-        *(void**)frame = nameCopy;
-        if (nameCopy == null)
+        // The name is copied with room for its terminator; a frame without a name keeps a null
+        // name. If this allocation fails, *newFrame is still null, but the frame block already
+        // allocated is never freed.
+        *(void**)frame = null;
+        if (name != null)
         {
-            return -2147467259;
+            var nameCopy = @new((uint)(lstrlenA(name) + 1));
+            *(void**)frame = nameCopy;
+            if (nameCopy == null)
+            {
+                return -2147467259;
+            }
+            var source = name;
+            var target = (sbyte*)nameCopy;
+            sbyte current;
+            // Copies byte by byte up to and including the terminating zero, so the copy is always a
+            // terminated string the same length as the source.
+            do
+            {
+                current = *source;
+                *target = current;
+                source += 1;
+                target += 1;
+            }
+            while (current != 0);
         }
-        var source = name;
-        var target = (sbyte*)nameCopy;
-        sbyte current;
-        // Copies byte by byte up to and including the terminating zero, so the copy is always a
-        // terminated string the same length as the source.
-        do
-        {
-            current = *source;
-            *target = current;
-            source += 1;
-            target += 1;
-        }
-        while (current != 0);
         // The local transform at byte 4 and the combined matrix at byte 80 both start as identity
         // matrices: diagonal 0, 5, 10 and 15 set to 1, every other element 0.
         var transform = (float*)((byte*)frame + 4);

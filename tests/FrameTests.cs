@@ -47,6 +47,9 @@ public unsafe class FrameTests
         Assert.True(IsIdentity((float*)((byte*)frame + 4)) && IsIdentity((float*)((byte*)frame + 80)));
         Assert.Equal(0u, *(uint*)((byte*)frame + 68) | *(uint*)((byte*)frame + 72) | *(uint*)((byte*)frame + 76));
         Assert.Equal(0, Module1.ReleaseFrameHierarchy(null, frame));
+        var unnamed = Frame(null);
+        Assert.True(*(sbyte**)unnamed == null);
+        Assert.Equal(0, Module1.ReleaseFrameHierarchy(null, unnamed));
     }
 
     [Fact]
