@@ -13,13 +13,13 @@ internal unsafe partial class Module1
     internal static int boAllReset;
     internal static uint dwStartMsec;
     internal static float STAFF_ROLL_POS;
-    internal static int cz;
-    internal static bool cw;
-    internal static bool cy;
-    internal static bool dc;
-    internal static void* dh;
-    internal static void* di;
-    internal static uint dg;
+    internal static int LoadCount;
+    internal static bool ProcessExitTableStarted;
+    internal static bool NativePartStarted;
+    internal static bool CrtTeardownPending;
+    internal static void* __onexitbegin_m;
+    internal static void* __onexitend_m;
+    internal static uint __exit_list_size_m;
     internal static uint __native_dllmain_reason = 0xFFFFFFFF;
     internal static uint __native_vcclrit_reason = 0xFFFFFFFF;
     internal static __enative_startup_state __native_startup_state;
@@ -35,44 +35,44 @@ internal unsafe partial class Module1
         RunLoadSequence(&support);
         FreeHandleRef(&support);
     }
-    internal unsafe static void oz(b.LanguageSupport* support)
+    internal unsafe static void RunLoadSteps(b.LanguageSupport* support)
     {
-        ReportAppDomainInitFailure(support);
+        InitializeDefaultAppDomain(support);
         _initatexit_app_domain();
         IsInitialized = true;
-        ReportUnloadRegistrationFailure(support);
+        RegisterForUnload(support);
         ExitRegistered = 1;
     }
     /// <summary>
     /// Default-domain start-up: sets up the per-process exit table and marks the native part
-    /// started, each once, until NeedsShutdown finds nothing left to start.
+    /// started, each once, until NeedsStartup finds nothing left to start.
     /// </summary>
-    internal unsafe static void oj()
+    internal unsafe static void StartDefaultDomain()
     {
-        while (NeedsShutdown())
+        while (NeedsStartup())
         {
-            if (og() && !cw)
+            if (HasProcessExitTable() && !ProcessExitTableStarted)
             {
                 _initatexit_m();
-                cw = true;
+                ProcessExitTableStarted = true;
             }
-            if (oh() && !cy)
+            if (HasNativePart() && !NativePartStarted)
             {
                 __native_startup_state = __enative_startup_state.__initialized;
-                dc = true;
-                cy = true;
+                CrtTeardownPending = true;
+                NativePartStarted = true;
             }
         }
     }
-    internal unsafe static bool og()
+    internal unsafe static bool HasProcessExitTable()
     {
         return true;
     }
-    internal unsafe static bool oh()
+    internal unsafe static bool HasNativePart()
     {
         return true;
     }
-    internal unsafe static void pc()
+    internal unsafe static void RunFinalCleanup()
     {
         RunExitCleanup(null);
     }
@@ -96,7 +96,7 @@ internal unsafe partial class Module1
     }
     internal unsafe static void _exit_callback()
     {
-        RunExitTable(ref dh, ref di);
+        RunExitTable(ref __onexitbegin_m, ref __onexitend_m);
     }
     internal unsafe static void _app_exit_callback()
     {

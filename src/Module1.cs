@@ -59,12 +59,12 @@ internal unsafe partial class Module1
     [DllImport("API-MS-WIN-CRT-RUNTIME-L1-1-0.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern void vo(string message, Exception innerException);
+    public static extern void ThrowModuleLoadException(string message, Exception innerException);
 
     [DllImport("API-MS-WIN-CRT-RUNTIME-L1-1-0.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern void vo(string message);
+    public static extern void ThrowModuleLoadException(string message);
 
     [DllImport("API-MS-WIN-CRT-RUNTIME-L1-1-0.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
@@ -74,12 +74,12 @@ internal unsafe partial class Module1
     [DllImport("API-MS-WIN-CRT-RUNTIME-L1-1-0.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern void vq(Exception message, Exception innerException);
+    public static extern void ThrowNestedModuleLoadException(Exception message, Exception innerException);
 
     [DllImport("API-MS-WIN-CRT-RUNTIME-L1-1-0.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern void vr(EventHandler handler);
+    public static extern void RegisterModuleUninitializer(EventHandler handler);
 
     [DllImport("API-MS-WIN-CRT-RUNTIME-L1-1-0.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
@@ -542,14 +542,15 @@ internal unsafe partial class Module1
         return 0;
     }
     /// <summary>
-    /// Shutdown is needed when og holds and cw is not set, or when oh holds, cy is not set and the
-    /// native startup state is still at its default.
+    /// Start-up is still needed when HasProcessExitTable holds and ProcessExitTableStarted is not
+    /// set, or when HasNativePart holds, NativePartStarted is not set and the native startup state
+    /// is still at its default.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool NeedsShutdown()
+    internal static bool NeedsStartup()
     {
-        return og() && !cw
-            || (oh() && !cy && __native_startup_state == default(__enative_startup_state));
+        return HasProcessExitTable() && !ProcessExitTableStarted
+            || (HasNativePart() && !NativePartStarted && __native_startup_state == default(__enative_startup_state));
     }
     internal static void ResetExitRegistered()
     {
@@ -579,43 +580,44 @@ internal unsafe partial class Module1
     {
         ExitProgress = default(b.Progress.State);
     }
-    internal static void ReportAppDomainInitFailure(b.LanguageSupport* support)
+    internal static void InitializeDefaultAppDomain(b.LanguageSupport* support)
     {
         SetHandleTarget((d*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        oj();
+        StartDefaultDomain();
     }
     [DebuggerStepThrough]
-    internal static void ReportUnloadRegistrationFailure(b.LanguageSupport* support)
+    internal static void RegisterForUnload(b.LanguageSupport* support)
     {
         SetHandleTarget((d*)support, "The C++ module failed to load during registration for the unload events.\n");
-        vr(OnAppDomainUnload);
+        RegisterModuleUninitializer(OnAppDomainUnload);
     }
     internal static void InvokeAppExitCallback()
     {
         _app_exit_callback();
     }
     /// <summary>
-    /// Runs the exit callbacks and clears the flags cw and cy. The CRT is torn down and the startup
-    /// state reset only when dc is set, and dc is cleared afterwards so this teardown runs once.
+    /// Runs the exit callbacks and clears the flags ProcessExitTableStarted and NativePartStarted.
+    /// The CRT is torn down and the startup state reset only when CrtTeardownPending is set, and
+    /// CrtTeardownPending is cleared afterwards so this teardown runs once.
     /// </summary>
     internal static int RunExitCleanup(void* cookie)
     {
         _exit_callback();
-        cw = false;
-        if (dc)
+        ProcessExitTableStarted = false;
+        if (CrtTeardownPending)
         {
             _cexit();
             __native_startup_state = default(__enative_startup_state);
-            dc = false;
+            CrtTeardownPending = false;
         }
-        cy = false;
+        NativePartStarted = false;
         return 0;
     }
 
     /// <summary>
     /// Runs the app-domain exit callbacks at most once: the exchange on ExitCallbackEntered lets
     /// only the first caller through, and only when exit handling has been registered. Whichever
-    /// caller drops the shared count cz to zero also runs pc.
+    /// caller drops the shared count LoadCount to zero also runs RunFinalCleanup.
     /// </summary>
     [PrePrepareMethod]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
@@ -624,11 +626,11 @@ internal unsafe partial class Module1
         var sender = default(bool);
         if (ExitRegistered != 0 && System.Threading.Interlocked.Exchange(ref ExitCallbackEntered, 1) == 0)
         {
-            sender = System.Threading.Interlocked.Decrement(ref cz) == 0;
+            sender = System.Threading.Interlocked.Decrement(ref LoadCount) == 0;
             _app_exit_callback();
             if (sender)
             {
-                pc();
+                RunFinalCleanup();
             }
         }
     }
@@ -643,26 +645,26 @@ internal unsafe partial class Module1
         try
         {
             var sender = default(bool);
-            sender = System.Threading.Interlocked.Decrement(ref cz) == 0;
+            sender = System.Threading.Interlocked.Decrement(ref LoadCount) == 0;
             InvokeAppExitCallback();
             if (sender)
             {
-                pc();
+                RunFinalCleanup();
             }
         }
         catch (Exception exception)
         {
-            vq(innerException, exception);
+            ThrowNestedModuleLoadException(innerException, exception);
         }
         catch
         {
-            vq(innerException, default(Exception));
+            ThrowNestedModuleLoadException(innerException, default(Exception));
         }
     }
     /// <summary>
-    /// The increment of cz sits in an empty try with a finally, so it cannot be interrupted between
-    /// the increment and setting counted. The failure path then undoes it only when it really
-    /// happened.
+    /// The increment of LoadCount sits in an empty try with a finally, so it cannot be interrupted
+    /// between the increment and setting counted. The failure path then undoes it only when it
+    /// really happened.
     /// </summary>
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [DebuggerStepThrough]
@@ -681,10 +683,10 @@ internal unsafe partial class Module1
             }
             finally
             {
-                System.Threading.Interlocked.Increment(ref cz);
+                System.Threading.Interlocked.Increment(ref LoadCount);
                 counted = true;
             }
-            oz(support);
+            RunLoadSteps(support);
         }
         catch (Exception exception)
         {
@@ -692,7 +694,7 @@ internal unsafe partial class Module1
             {
                 ReleaseAfterFailure(support, exception);
             }
-            vo(GetHandleTarget((d*)support), exception);
+            ThrowModuleLoadException(GetHandleTarget((d*)support), exception);
         }
         catch
         {
@@ -700,7 +702,7 @@ internal unsafe partial class Module1
             {
                 ReleaseAfterFailure(support, default(Exception));
             }
-            vo(GetHandleTarget((d*)support), default(Exception));
+            ThrowModuleLoadException(GetHandleTarget((d*)support), default(Exception));
         }
     }
     internal static b.LanguageSupport* AllocateHandleRef(b.LanguageSupport* support)
@@ -822,9 +824,9 @@ internal unsafe partial class Module1
         int result = 0;
         if (EnsureAndHasSync() == true)
         {
-            dh = (delegate*<void>*)_encode_pointer(Marshal.AllocHGlobal(128).ToPointer());
-            di = dh;
-            dg = 32;
+            __onexitbegin_m = (delegate*<void>*)_encode_pointer(Marshal.AllocHGlobal(128).ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size_m = 32;
             result = 1;
         }
         return result;

@@ -1,5 +1,6 @@
 /* Stand-in for the parts of the Microsoft C runtime that Program calls and Debian's libc does not
-   hold: pointer encoding, _cexit, the unload registration (vr) and memmove_s. */
+   hold: pointer encoding, _cexit, the unload registration (RegisterModuleUninitializer) and
+   memmove_s. */
 #include <stdint.h>
 #include <stdio.h>
 #include <string.h>
@@ -36,7 +37,7 @@ void _cexit(void)
 
 /* Keeps the unload handler. A native exit handler that calls back into managed code aborts Mono,
    so nothing calls it at exit; RegisteredUnloadHandler gives it back. */
-void vr(void *handler)
+void RegisterModuleUninitializer(void *handler)
 {
     unload_handler = handler;
 }

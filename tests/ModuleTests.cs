@@ -31,23 +31,23 @@ public unsafe class ModuleTests
     [Fact]
     public void LoadSetsUpExitHandlingAndUnloadRunsItOnce()
     {
-        Assert.True(Module1.dh != null);
+        Assert.True(Module1.__onexitbegin_m != null);
         Assert.True(Module1.__onexitbegin_app_domain != null);
         Assert.True(Stubs.RegisteredUnloadHandler() != System.IntPtr.Zero);
         Assert.Equal(1, Module1.ExitRegistered);
-        Assert.True(Module1.IsInitialized && Module1.cw && Module1.cy && Module1.dc);
+        Assert.True(Module1.IsInitialized && Module1.ProcessExitTableStarted && Module1.NativePartStarted && Module1.CrtTeardownPending);
         Assert.Equal(__enative_startup_state.__initialized, Module1.__native_startup_state);
-        Assert.Equal(1, Module1.cz);
+        Assert.Equal(1, Module1.LoadCount);
 
-        AddExitEntry(ref Module1.di, &FirstProcessExit);
-        AddExitEntry(ref Module1.di, &SecondProcessExit);
+        AddExitEntry(ref Module1.__onexitend_m, &FirstProcessExit);
+        AddExitEntry(ref Module1.__onexitend_m, &SecondProcessExit);
         AddExitEntry(ref Module1.__onexitend_app_domain, &AppDomainExit);
         Module1.OnAppDomainUnload(null, null);
         Module1.OnAppDomainUnload(null, null);
 
         Assert.Equal(new[] { "app domain", "second process", "first process" }, calls);
-        Assert.Equal(0, Module1.cz);
-        Assert.False(Module1.cw || Module1.cy || Module1.dc);
+        Assert.Equal(0, Module1.LoadCount);
+        Assert.False(Module1.ProcessExitTableStarted || Module1.NativePartStarted || Module1.CrtTeardownPending);
         Assert.Equal(default(__enative_startup_state), Module1.__native_startup_state);
     }
 
