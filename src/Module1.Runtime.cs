@@ -76,16 +76,16 @@ internal unsafe partial class Module1
     {
         RunExitCleanup(null);
     }
-    internal unsafe static object pp()
+    internal unsafe static object GetSyncObject()
     {
         var handle = GetSyncHandleValue();
         return handle == null ? null : ((GCHandle)handle).Target;
     }
-    internal unsafe static void po(object locker)
+    internal unsafe static void SetSyncObject(object locker)
     {
         SyncHandle = GCHandle.ToIntPtr(GCHandle.Alloc(locker)).ToPointer();
     }
-    internal unsafe static void pq()
+    internal unsafe static void FreeSyncHandle()
     {
         var handle = GetSyncHandleValue();
         if (handle != null)

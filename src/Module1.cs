@@ -754,11 +754,11 @@ internal unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool HasSyncHandle()
     {
-        return pp() != null;
+        return GetSyncObject() != null;
     }
     /// <summary>
     /// LockDepth counts nested users of the sync object; the object is created only on first use.
-    /// DecrementLockDepth calls pq when the count reaches 0.
+    /// DecrementLockDepth calls FreeSyncHandle when the count reaches 0.
     /// </summary>
     [DebuggerStepThrough]
     internal unsafe static void EnsureSyncHandle()
@@ -767,7 +767,7 @@ internal unsafe partial class Module1
         {
             var locker = new object();
             SyncHandle = null;
-            po(locker);
+            SetSyncObject(locker);
             LockDepth = 0;
         }
         LockDepth += 1;
@@ -779,7 +779,7 @@ internal unsafe partial class Module1
         var sender = default(bool);
         if (HasSyncHandle())
         {
-            Monitor.Enter(pp());
+            Monitor.Enter(GetSyncObject());
             sender = true;
         }
         return sender;
@@ -791,7 +791,7 @@ internal unsafe partial class Module1
         var sender = default(bool);
         if (HasSyncHandle())
         {
-            Monitor.Exit(pp());
+            Monitor.Exit(GetSyncObject());
             sender = true;
         }
         return sender;
@@ -809,7 +809,7 @@ internal unsafe partial class Module1
         LockDepth -= 1;
         if (LockDepth == 0)
         {
-            pq();
+            FreeSyncHandle();
         }
     }
 

@@ -56,14 +56,14 @@ public unsafe class ModuleTests
     {
         var depth = Module1.LockDepth;
         Module1.EnsureSyncHandle();
-        var locker = Module1.pp();
+        var locker = Module1.GetSyncObject();
         Assert.NotNull(locker);
         for (var i = 0; i <= depth; i++)
         {
-            Assert.Same(locker, Module1.pp());
+            Assert.Same(locker, Module1.GetSyncObject());
             Module1.DecrementLockDepth();
         }
-        Assert.Null(Module1.pp());
+        Assert.Null(Module1.GetSyncObject());
         Assert.True(Module1.SyncHandle == null);
     }
 }
