@@ -125,7 +125,7 @@ internal unsafe partial class Module1
     /// for each material (array at byte 12, count at byte 20) the material, then that subset of
     /// the mesh (byte 8). COM calls go through the vtable, stdcall, this first.
     /// </summary>
-    internal unsafe static void vg(qualanex2.CThing* thing, IDirect3DDevice9* device, _D3DXMESHCONTAINER* container, _D3DXFRAME* frame)
+    internal unsafe static void DrawMeshContainer(qualanex2.CThing* thing, IDirect3DDevice9* device, _D3DXMESHCONTAINER* container, _D3DXFRAME* frame)
     {
         var deviceTable = *(void***)device;
         ((delegate* unmanaged[Stdcall]<IDirect3DDevice9*, uint, D3DXMATRIX*, int>)deviceTable[44])(device, 256, (D3DXMATRIX*)((byte*)frame + 80));

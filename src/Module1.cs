@@ -1235,7 +1235,7 @@ internal unsafe partial class Module1
     /// Fills _Count slots starting at _Ptr with the single value *_Val and returns the position
     /// just past the filled range. A count of 0 writes nothing and returns _Ptr.
     /// </summary>
-    internal unsafe static qualanex2.CThing** CopyThingRange(std.bd* vector, qualanex2.CThing** _Ptr, uint _Count, qualanex2.CThing** _Val)
+    internal unsafe static qualanex2.CThing** FillThingRange(std.bd* vector, qualanex2.CThing** _Ptr, uint _Count, qualanex2.CThing** _Val)
     {
         qualanex2.CThing** result;
         var _Count2 = _Count;
@@ -1252,7 +1252,7 @@ internal unsafe partial class Module1
         }
         return (qualanex2.CThing**)((byte*)_Ptr + (_Count << 2));
     }
-    internal unsafe static qualanex2.CFontStr** CopyFontStrRange(std.be* vector, qualanex2.CFontStr** _Ptr, uint _Count, qualanex2.CFontStr** _Val)
+    internal unsafe static qualanex2.CFontStr** FillFontStrRange(std.be* vector, qualanex2.CFontStr** _Ptr, uint _Count, qualanex2.CFontStr** _Val)
     {
         qualanex2.CFontStr** result;
         var _Count2 = _Count;
@@ -1514,7 +1514,7 @@ internal unsafe partial class Module1
             {
                 do
                 {
-                    vg(thing, device, pMeshContainer, pFrame);
+                    DrawMeshContainer(thing, device, pMeshContainer, pFrame);
                     pMeshContainer = *(_D3DXMESHCONTAINER**)((byte*)pMeshContainer + 32);
                 }
                 while (pMeshContainer != null);

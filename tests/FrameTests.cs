@@ -99,7 +99,7 @@ public unsafe class FrameTests
         var slots = stackalloc uint[5] { 1, 2, 3, 4, 5 };
         var things = (qualanex2.CThing**)slots;
         var value = (qualanex2.CThing*)9;
-        Assert.True(Module1.CopyThingRange(null, things, 3, &value) == things + 3);
+        Assert.True(Module1.FillThingRange(null, things, 3, &value) == things + 3);
         Assert.Equal(new uint[] { 9, 9, 9, 4, 5 }, new[] { slots[0], slots[1], slots[2], slots[3], slots[4] });
 
         slots[0] = 1; slots[1] = 2; slots[2] = 3;
