@@ -94,7 +94,7 @@ public unsafe class FrameTests
     }
 
     [Fact]
-    public void CopyFillsTheCountAndMovesHandleOverlap()
+    public void FillWritesTheCountAndMovesHandleOverlap()
     {
         var slots = stackalloc uint[5] { 1, 2, 3, 4, 5 };
         var things = (qualanex2.CThing**)slots;
