@@ -30,12 +30,12 @@ internal unsafe partial class Module1
     /// </summary>
     static Module1()
     {
-        b.LanguageSupport support;
+        CrtImplementationDetails.LanguageSupport support;
         AllocateHandleRef(&support);
         RunLoadSequence(&support);
         FreeHandleRef(&support);
     }
-    internal unsafe static void RunLoadSteps(b.LanguageSupport* support)
+    internal unsafe static void RunLoadSteps(CrtImplementationDetails.LanguageSupport* support)
     {
         InitializeDefaultAppDomain(support);
         _initatexit_app_domain();

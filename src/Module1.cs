@@ -19,13 +19,13 @@ internal unsafe partial class Module1
     [FixedAddressValueType]
     internal static int ExitRegistered;
     [FixedAddressValueType]
-    internal static b.Progress.State ExitProgress;
+    internal static CrtImplementationDetails.Progress.State ExitProgress;
     [FixedAddressValueType]
-    internal static b.Progress.State LoadProgress;
+    internal static CrtImplementationDetails.Progress.State LoadProgress;
     [FixedAddressValueType]
-    internal static b.Progress.State InitProgress;
+    internal static CrtImplementationDetails.Progress.State InitProgress;
     [FixedAddressValueType]
-    internal static b.Progress.State ThreadProgress;
+    internal static CrtImplementationDetails.Progress.State ThreadProgress;
     [FixedAddressValueType]
     internal static uint __exit_list_size_app_domain;
     // The exit tables are held as void*: Mono 6.8 aborts on a pointer to a function pointer type.
@@ -109,17 +109,17 @@ internal unsafe partial class Module1
     [DllImport("__Initializeh_std_type_info_destroy_list@std@@YAXPAPAPAXI@Z", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern std.n* vt(std.n* self, std.n* other);
+    public static extern std.type_info* vt(std.type_info* self, std.type_info* other);
 
     [DllImport("??1type_info@std@@UAE@XZ", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern void vu(std.n* self);
+    public static extern void vu(std.type_info* self);
 
     [DllImport("?name@type_info@std@@QBEPBDXZ", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern sbyte* vv(std.n* self);
+    public static extern sbyte* vv(std.type_info* self);
 
     [DllImport("??Z@YAPAXIHPAXP6AX0@Z1@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
@@ -254,7 +254,7 @@ internal unsafe partial class Module1
     [DllImport("??0type_info@std@@QAE@ABV01@@Z", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern std.n* vt(std.n* self, sbyte* name);
+    public static extern std.type_info* vt(std.type_info* self, sbyte* name);
 
     [DllImport("__CxxQueryExceptionSize", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
@@ -566,29 +566,29 @@ internal unsafe partial class Module1
     }
     internal static void ResetInitProgress()
     {
-        InitProgress = default(b.Progress.State);
+        InitProgress = default(CrtImplementationDetails.Progress.State);
     }
     internal static void ResetLoadProgress()
     {
-        LoadProgress = default(b.Progress.State);
+        LoadProgress = default(CrtImplementationDetails.Progress.State);
     }
     internal static void ResetThreadProgress()
     {
-        ThreadProgress = default(b.Progress.State);
+        ThreadProgress = default(CrtImplementationDetails.Progress.State);
     }
     internal static void ResetExitProgress()
     {
-        ExitProgress = default(b.Progress.State);
+        ExitProgress = default(CrtImplementationDetails.Progress.State);
     }
-    internal static void InitializeDefaultAppDomain(b.LanguageSupport* support)
+    internal static void InitializeDefaultAppDomain(CrtImplementationDetails.LanguageSupport* support)
     {
-        SetHandleTarget((d*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        SetHandleTarget((GCHandleRef*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         StartDefaultDomain();
     }
     [DebuggerStepThrough]
-    internal static void RegisterForUnload(b.LanguageSupport* support)
+    internal static void RegisterForUnload(CrtImplementationDetails.LanguageSupport* support)
     {
-        SetHandleTarget((d*)support, "The C++ module failed to load during registration for the unload events.\n");
+        SetHandleTarget((GCHandleRef*)support, "The C++ module failed to load during registration for the unload events.\n");
         RegisterModuleUninitializer(OnAppDomainUnload);
     }
     internal static void InvokeAppExitCallback()
@@ -640,7 +640,7 @@ internal unsafe partial class Module1
     /// </summary>
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [DebuggerStepThrough]
-    internal static void ReleaseAfterFailure(b.LanguageSupport* support, Exception innerException)
+    internal static void ReleaseAfterFailure(CrtImplementationDetails.LanguageSupport* support, Exception innerException)
     {
         try
         {
@@ -668,7 +668,7 @@ internal unsafe partial class Module1
     /// </summary>
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [DebuggerStepThrough]
-    internal static void RunLoadSequence(b.LanguageSupport* support)
+    internal static void RunLoadSequence(CrtImplementationDetails.LanguageSupport* support)
     {
         var counted = default(bool);
         RuntimeHelpers.PrepareConstrainedRegions();
@@ -676,7 +676,7 @@ internal unsafe partial class Module1
         {
             // The failure message is stored before loading starts so the catch handlers can report
             // it along with the exception.
-            SetHandleTarget((d*)support, "The C++ module failed to load.\n");
+            SetHandleTarget((GCHandleRef*)support, "The C++ module failed to load.\n");
             RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
@@ -694,7 +694,7 @@ internal unsafe partial class Module1
             {
                 ReleaseAfterFailure(support, exception);
             }
-            ThrowModuleLoadException(GetHandleTarget((d*)support), exception);
+            ThrowModuleLoadException(GetHandleTarget((GCHandleRef*)support), exception);
         }
         catch
         {
@@ -702,42 +702,42 @@ internal unsafe partial class Module1
             {
                 ReleaseAfterFailure(support, default(Exception));
             }
-            ThrowModuleLoadException(GetHandleTarget((d*)support), default(Exception));
+            ThrowModuleLoadException(GetHandleTarget((GCHandleRef*)support), default(Exception));
         }
     }
-    internal static b.LanguageSupport* AllocateHandleRef(b.LanguageSupport* support)
+    internal static CrtImplementationDetails.LanguageSupport* AllocateHandleRef(CrtImplementationDetails.LanguageSupport* support)
     {
-        AllocateGCHandleInto((d*)support);
+        AllocateGCHandleInto((GCHandleRef*)support);
         return support;
     }
-    internal static void FreeHandleRef(b.LanguageSupport* support)
+    internal static void FreeHandleRef(CrtImplementationDetails.LanguageSupport* support)
     {
-        FreeGCHandleAt((d*)support);
+        FreeGCHandleAt((GCHandleRef*)support);
     }
     /// <summary>
     /// The GCHandle is stored as a 32-bit value in the first word of the given memory. The caller
     /// must free it with FreeGCHandleAt, which also zeroes the word.
     /// </summary>
     [DebuggerStepThrough]
-    internal static d* AllocateGCHandleInto(d* handleRef)
+    internal static GCHandleRef* AllocateGCHandleInto(GCHandleRef* handleRef)
     {
         *(int*)handleRef = ((IntPtr)GCHandle.Alloc(null)).ToInt32();
         return handleRef;
     }
     [DebuggerStepThrough]
-    internal static void FreeGCHandleAt(d* handleRef)
+    internal static void FreeGCHandleAt(GCHandleRef* handleRef)
     {
         ((GCHandle)new IntPtr(*(int*)handleRef)).Free();
         *(int*)handleRef = 0;
     }
     [DebuggerStepThrough]
-    internal static d* SetHandleTarget(d* handleRef, string text)
+    internal static GCHandleRef* SetHandleTarget(GCHandleRef* handleRef, string text)
     {
         var handle = (GCHandle)new IntPtr(*(int*)handleRef);
         handle.Target = text;
         return handleRef;
     }
-    internal static string GetHandleTarget(d* handleRef)
+    internal static string GetHandleTarget(GCHandleRef* handleRef)
     {
         return (string)((GCHandle)new IntPtr(*(int*)handleRef)).Target;
     }
@@ -852,12 +852,12 @@ internal unsafe partial class Module1
     /// </summary>
     internal static sbyte* GetExceptionMessage(std.logic_error* error)
     {
-        return vv((std.n*)((byte*)error + 12));
+        return vv((std.type_info*)((byte*)error + 12));
     }
     [DebuggerStepThrough]
     internal static ModuleHandle GetCurrentModuleHandle()
     {
-        return typeof(b.ThisModule).Module.ModuleHandle;
+        return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
     }
     /// <summary>
     /// The function pointer value is treated as a metadata token and resolved against this module
@@ -1207,7 +1207,7 @@ internal unsafe partial class Module1
     /// pointers). An index at or past the count triggers the invalid-parameter handler before the
     /// address is computed.
     /// </summary>
-    internal unsafe static qualanex2.CThing** ThingAt(std.bd* vector, uint _Pos)
+    internal unsafe static qualanex2.CThing** ThingAt(std.ThingVector* vector, uint _Pos)
     {
         if (_Pos >= (uint)(*(int*)((byte*)vector + 16) - *(int*)((byte*)vector + 12) >> 2))
         {
@@ -1215,7 +1215,7 @@ internal unsafe partial class Module1
         }
         return (qualanex2.CThing**)(*(int*)((byte*)vector + 12) + (int)(_Pos << 2));
     }
-    internal unsafe static qualanex2.CFontStr** FontStrAt(std.be* vector, uint _Pos)
+    internal unsafe static qualanex2.CFontStr** FontStrAt(std.FontStrVector* vector, uint _Pos)
     {
         if (_Pos >= (uint)(*(int*)((byte*)vector + 16) - *(int*)((byte*)vector + 12) >> 2))
         {
@@ -1235,7 +1235,7 @@ internal unsafe partial class Module1
     /// Fills _Count slots starting at _Ptr with the single value *_Val and returns the position
     /// just past the filled range. A count of 0 writes nothing and returns _Ptr.
     /// </summary>
-    internal unsafe static qualanex2.CThing** FillThingRange(std.bd* vector, qualanex2.CThing** _Ptr, uint _Count, qualanex2.CThing** _Val)
+    internal unsafe static qualanex2.CThing** FillThingRange(std.ThingVector* vector, qualanex2.CThing** _Ptr, uint _Count, qualanex2.CThing** _Val)
     {
         qualanex2.CThing** result;
         var _Count2 = _Count;
@@ -1252,7 +1252,7 @@ internal unsafe partial class Module1
         }
         return (qualanex2.CThing**)((byte*)_Ptr + (_Count << 2));
     }
-    internal unsafe static qualanex2.CFontStr** FillFontStrRange(std.be* vector, qualanex2.CFontStr** _Ptr, uint _Count, qualanex2.CFontStr** _Val)
+    internal unsafe static qualanex2.CFontStr** FillFontStrRange(std.FontStrVector* vector, qualanex2.CFontStr** _Ptr, uint _Count, qualanex2.CFontStr** _Val)
     {
         qualanex2.CFontStr** result;
         var _Count2 = _Count;
@@ -1282,7 +1282,7 @@ internal unsafe partial class Module1
     /// overlapping ranges are handled, and returns the end of the destination. An empty range
     /// copies nothing.
     /// </summary>
-    internal unsafe static qualanex2.CThing** MoveThingRangeForward(std.bd* vector, qualanex2.CThing** _First, qualanex2.CThing** _Last, qualanex2.CThing** _Ptr)
+    internal unsafe static qualanex2.CThing** MoveThingRangeForward(std.ThingVector* vector, qualanex2.CThing** _First, qualanex2.CThing** _Last, qualanex2.CThing** _Ptr)
     {
         int num;
         var num2 = (uint)(((byte*)_Last - (byte*)_First) >> 2);
@@ -1312,7 +1312,7 @@ internal unsafe partial class Module1
         }
         return ptr;
     }
-    internal unsafe static qualanex2.CFontStr** MoveFontStrRangeForward(std.be* vector, qualanex2.CFontStr** _First, qualanex2.CFontStr** _Last, qualanex2.CFontStr** _Ptr)
+    internal unsafe static qualanex2.CFontStr** MoveFontStrRangeForward(std.FontStrVector* vector, qualanex2.CFontStr** _First, qualanex2.CFontStr** _Last, qualanex2.CFontStr** _Ptr)
     {
         int num;
         var num2 = (uint)(((byte*)_Last - (byte*)_First) >> 2);

@@ -22,18 +22,18 @@ namespace Dix
 
 namespace std
 {
-    internal struct n { }
+    internal struct type_info { }
     internal struct exception { }
     internal struct logic_error { }
-    internal struct bd { }
-    internal struct be { }
+    internal struct ThingVector { }
+    internal struct FontStrVector { }
     internal struct bh { }
     internal struct bj { }
     internal struct MoveHelper { }
     internal struct CopyHelper { }
 }
 
-namespace b
+namespace CrtImplementationDetails
 {
     internal class Progress
     {
@@ -62,7 +62,7 @@ internal enum __enative_startup_state
 internal enum _D3DFORMAT { }
 internal enum _D3DPOOL { }
 
-internal struct d { }
+internal struct GCHandleRef { }
 internal struct MY_HIERARCHY { }
 internal struct MYFRAME { }
 internal struct _D3DXFRAME { }

@@ -89,8 +89,8 @@ public unsafe class FrameTests
         var vector = stackalloc byte[20];
         *(uint**)(vector + 12) = elements;
         *(uint**)(vector + 16) = elements + 3;
-        Assert.True(Module1.ThingAt((std.bd*)vector, 2) == elements + 2);
-        Assert.True(Module1.FontStrAt((std.be*)vector, 1) == elements + 1);
+        Assert.True(Module1.ThingAt((std.ThingVector*)vector, 2) == elements + 2);
+        Assert.True(Module1.FontStrAt((std.FontStrVector*)vector, 1) == elements + 1);
     }
 
     [Fact]
