@@ -114,12 +114,12 @@ internal unsafe partial class Module1
     [DllImport("??1type_info@std@@UAE@XZ", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern void vu(std.type_info* self);
+    public static extern void DestroyTypeInfo(std.type_info* self);
 
     [DllImport("?name@type_info@std@@QBEPBDXZ", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern sbyte* vv(std.type_info* self);
+    public static extern sbyte* GetTypeInfoName(std.type_info* self);
 
     [DllImport("??Z@YAPAXIHPAXP6AX0@Z1@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
@@ -134,17 +134,17 @@ internal unsafe partial class Module1
     [DllImport("??3@YAXPAX@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern void vw(void* _Block);
+    public static extern void DeleteScalar(void* _Block);
 
     [DllImport("??0exception@std@@QAE@ABQBD@Z", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern std.exception* vx(std.exception* self, std.exception* other);
+    public static extern std.exception* ConstructException(std.exception* self, std.exception* other);
 
     [DllImport("??1exception@std@@UAE@XZ", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern void vy(std.exception* self);
+    public static extern void DestroyException(std.exception* self);
 
     [DllImport("__FrameUnwindFilter", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
@@ -384,17 +384,17 @@ internal unsafe partial class Module1
     [DllImport("??0exception@std@@QAE@ABQBD@Z", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern std.exception* vx(std.exception* self, sbyte** _DefaultMessage);
+    public static extern std.exception* ConstructException(std.exception* self, sbyte** _DefaultMessage);
 
     [DllImport("??0exception@std@@QAE@ABV01@@Z", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern std.exception* vx(std.exception* self);
+    public static extern std.exception* ConstructException(std.exception* self);
 
     [DllImport("?what@exception@std@@UBEPBDXZ", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern sbyte* vz(std.exception* self);
+    public static extern sbyte* GetExceptionWhat(std.exception* self);
 
     [DllImport("API-MS-WIN-CRT-RUNTIME-L1-1-0.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
@@ -852,7 +852,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static sbyte* GetExceptionMessage(std.logic_error* error)
     {
-        return vv((std.type_info*)((byte*)error + 12));
+        return GetTypeInfoName((std.type_info*)((byte*)error + 12));
     }
     [DebuggerStepThrough]
     internal static ModuleHandle GetCurrentModuleHandle()
