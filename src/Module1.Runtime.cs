@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 // module's load and unload support, the mesh container drawing and the start.
 internal unsafe partial class Module1
 {
-    internal static int boWindowFoucus;
+    internal static int boWindowFocus;
     internal static float FINGER_POS = 20.0f;
     internal static int boDownReturnKey;
     internal static int flgState;

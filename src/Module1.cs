@@ -1073,18 +1073,18 @@ internal unsafe partial class Module1
             {
                 if (index0 == 8)
                 {
-                    boWindowFoucus = 0;
+                    boWindowFocus = 0;
                 }
             }
             else
             {
-                boWindowFoucus = 1;
+                boWindowFocus = 1;
             }
         }
         else
         {
             PostQuitMessage(0);
-            boWindowFoucus = 1;
+            boWindowFocus = 1;
         }
         return DefWindowProcA(hWnd, iMsg, wParam, lParam);
     }
@@ -1094,7 +1094,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static void KeyStateTitle()
     {
-        if (0 != boWindowFoucus)
+        if (0 != boWindowFocus)
         {
             if ((0x8000 & GetAsyncKeyState(0x26)) != 0)
             {
@@ -1172,7 +1172,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static void KeyStateCredit()
     {
-        if (0 != boWindowFoucus)
+        if (0 != boWindowFocus)
         {
             if ((0x8000 & GetAsyncKeyState(0x20)) != 0)
             {

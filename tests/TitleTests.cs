@@ -18,7 +18,7 @@ public unsafe class TitleTests
 
     private static void Reset(int focus)
     {
-        Module1.boWindowFoucus = focus;
+        Module1.boWindowFocus = focus;
         Module1.FINGER_POS = 20.0f;
         Module1.flgState = 0;
         Module1.boDownReturnKey = 0;
@@ -85,9 +85,9 @@ public unsafe class TitleTests
     public void WindowMessagesSwitchFocusAndDestroyPostsTheQuit()
     {
         Module1.WndProc(null, 8, 0, 0);
-        Assert.Equal(0, Module1.boWindowFoucus);
+        Assert.Equal(0, Module1.boWindowFocus);
         Module1.WndProc(null, 7, 0, 0);
-        Assert.Equal(1, Module1.boWindowFoucus);
+        Assert.Equal(1, Module1.boWindowFocus);
         Module1.WndProc(null, 2, 0, 0);
         var msg = default(tagMSG);
         Assert.Equal(1, Module1.PeekMessageA(&msg, null, 0, 0, 1));
