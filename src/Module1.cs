@@ -623,12 +623,11 @@ internal unsafe partial class Module1
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     internal static void OnAppDomainUnload(object source, EventArgs arguments)
     {
-        var sender = default(bool);
-        if (ExitRegistered != 0 && System.Threading.Interlocked.Exchange(ref ExitCallbackEntered, 1) == 0)
+        if (ExitRegistered != 0 && Interlocked.Exchange(ref ExitCallbackEntered, 1) == 0)
         {
-            sender = System.Threading.Interlocked.Decrement(ref LoadCount) == 0;
+            var lastUser = Interlocked.Decrement(ref LoadCount) == 0;
             _app_exit_callback();
-            if (sender)
+            if (lastUser)
             {
                 RunFinalCleanup();
             }
@@ -644,10 +643,9 @@ internal unsafe partial class Module1
     {
         try
         {
-            var sender = default(bool);
-            sender = System.Threading.Interlocked.Decrement(ref LoadCount) == 0;
+            var lastUser = Interlocked.Decrement(ref LoadCount) == 0;
             InvokeAppExitCallback();
-            if (sender)
+            if (lastUser)
             {
                 RunFinalCleanup();
             }
@@ -683,7 +681,7 @@ internal unsafe partial class Module1
             }
             finally
             {
-                System.Threading.Interlocked.Increment(ref LoadCount);
+                Interlocked.Increment(ref LoadCount);
                 counted = true;
             }
             RunLoadSteps(support);
@@ -776,25 +774,25 @@ internal unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool TryEnterSync()
     {
-        var sender = default(bool);
+        var entered = false;
         if (HasSyncHandle())
         {
             Monitor.Enter(GetSyncObject());
-            sender = true;
+            entered = true;
         }
-        return sender;
+        return entered;
     }
     [DebuggerStepThrough]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool TryExitSync()
     {
-        var sender = default(bool);
+        var exited = false;
         if (HasSyncHandle())
         {
             Monitor.Exit(GetSyncObject());
-            sender = true;
+            exited = true;
         }
-        return sender;
+        return exited;
     }
     [DebuggerStepThrough]
     [return: MarshalAs(UnmanagedType.U1)]
@@ -822,9 +820,9 @@ internal unsafe partial class Module1
     internal static int _initatexit_m()
     {
         int result = 0;
-        if (EnsureAndHasSync() == true)
+        if (EnsureAndHasSync())
         {
-            __onexitbegin_m = (delegate*<void>*)_encode_pointer(Marshal.AllocHGlobal(128).ToPointer());
+            __onexitbegin_m = _encode_pointer(Marshal.AllocHGlobal(128).ToPointer());
             __onexitend_m = __onexitbegin_m;
             __exit_list_size_m = 32;
             result = 1;
@@ -839,9 +837,9 @@ internal unsafe partial class Module1
     [DebuggerStepThrough]
     internal static int _initatexit_app_domain()
     {
-        if (EnsureAndHasSync() == true)
+        if (EnsureAndHasSync())
         {
-            __onexitbegin_app_domain = (delegate*<void>*)_encode_pointer(Marshal.AllocHGlobal(0x80).ToPointer());
+            __onexitbegin_app_domain = _encode_pointer(Marshal.AllocHGlobal(0x80).ToPointer());
             __onexitend_app_domain = __onexitbegin_app_domain;
             __exit_list_size_app_domain = 32u;
         }
@@ -941,21 +939,7 @@ internal unsafe partial class Module1
     internal unsafe static int CreateFrameHierarchy(MY_HIERARCHY* hierarchy, sbyte* name, _D3DXFRAME** newFrame)
     {
         *newFrame = null;
-        MYFRAME* frame;
-        var allocated = (MYFRAME*)@new(0x90);
-        var constructed = false;
-        try
-        {
-            frame = allocated;
-            constructed = true;
-        }
-        finally
-        {
-            if (constructed == false)
-            {
-                delete(allocated);
-            }
-        }
+        var frame = (MYFRAME*)@new(0x90);
         if (frame == null)
         {
             return -2147024882;
@@ -1035,10 +1019,10 @@ internal unsafe partial class Module1
     /// </summary>
     internal unsafe static int ReleaseFrameHierarchy(MY_HIERARCHY* hierarchy, _D3DXFRAME* frame)
     {
-        var index0 = *(void**)frame;
-        if ((uint)index0 != 0)
+        var name = *(void**)frame;
+        if (name != null)
         {
-            delete(index0);
+            delete(name);
             *(uint*)frame = 0;
         }
         delete(frame);
@@ -1066,12 +1050,11 @@ internal unsafe partial class Module1
     /// </summary>
     internal unsafe static int WndProc(HWND__* hWnd, uint iMsg, uint wParam, int lParam)
     {
-        uint index0 = iMsg;
-        if (index0 != 2)
+        if (iMsg != 2)
         {
-            if (index0 != 7)
+            if (iMsg != 7)
             {
-                if (index0 == 8)
+                if (iMsg == 8)
                 {
                     boWindowFocus = 0;
                 }
@@ -1244,7 +1227,7 @@ internal unsafe partial class Module1
         {
             do
             {
-                *(uint*)result = *(uint*)_Val;
+                *result = *_Val;
                 _Count2 -= 1;
                 result += 1;
             }
@@ -1261,7 +1244,7 @@ internal unsafe partial class Module1
         {
             do
             {
-                *(uint*)result = *(uint*)_Val;
+                *result = *_Val;
                 _Count2 -= 1;
                 result += 1;
             }
@@ -1519,17 +1502,17 @@ internal unsafe partial class Module1
                 }
                 while (pMeshContainer != null);
             }
-            var index = *(_D3DXFRAME**)((byte*)pFrame + 72);
-            if (index != null)
+            var firstChild = *(_D3DXFRAME**)((byte*)pFrame + 72);
+            if (firstChild != null)
             {
-                RenderFrameHierarchy(thing, device, index);
+                RenderFrameHierarchy(thing, device, firstChild);
             }
-            var index2 = *(_D3DXFRAME**)((byte*)pFrame + 76);
-            if (index2 == null)
+            var nextSibling = *(_D3DXFRAME**)((byte*)pFrame + 76);
+            if (nextSibling == null)
             {
                 break;
             }
-            pFrame = index2;
+            pFrame = nextSibling;
         }
     }
     internal unsafe static qualanex2.CTransform* AsTransform(qualanex2.CTransform* transform)
