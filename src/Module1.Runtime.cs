@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
 
-// The members that src/Module1.cs uses and does not hold: the title and staff roll state, the
-// module's load and unload support, the mesh container drawing and the start.
+// The title and staff roll state, the module's load and unload support, the mesh container drawing
+// and the start.
 internal unsafe partial class Module1
 {
     internal static int boWindowFocus;

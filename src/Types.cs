@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 
-// Types that src/Module1.cs names. Most are only reached through pointers and raw offsets, so an
-// empty struct is enough; the few whose fields new code reads or writes carry their SDK layout.
+// Types that Module1 names. Most are only reached through pointers and raw offsets, so an empty
+// struct is enough; the few whose fields are read or written by name carry their SDK layout.
 
 namespace qualanex2
 {
