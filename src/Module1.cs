@@ -1470,9 +1470,9 @@ internal unsafe partial class Module1
         // Block align is channels times bits per sample divided by 8, and the average byte rate is
         // block align times the sample rate. For example, 2 channels at 16 bits give 4 bytes per
         // block, and at 44100 Hz that is 176400 bytes per second.
-        var num = (ushort)(((uint*)decoder)[66] * ((uint*)decoder)[68] >> 3);
-        *(ushort*)((byte*)waveFormatEx + 12) = num;
-        *(uint*)((byte*)waveFormatEx + 8) = num * *(uint*)((byte*)waveFormatEx + 4);
+        var blockAlign = (ushort)(((uint*)decoder)[66] * ((uint*)decoder)[68] >> 3);
+        *(ushort*)((byte*)waveFormatEx + 12) = blockAlign;
+        *(uint*)((byte*)waveFormatEx + 8) = blockAlign * *(uint*)((byte*)waveFormatEx + 4);
         *(ushort*)((byte*)waveFormatEx + 16) = 0;
         return true;
     }
